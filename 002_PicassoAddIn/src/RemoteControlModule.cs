@@ -93,7 +93,10 @@ namespace PicassoAddIn
 
         public void StopMediaPlaying()
         {
-           
+            // Media Center's window is found by its class; the stop command goes in the high word
+            // of lParam, as a media key sends it.
+            IntPtr mediaCenter = FindWindow("eHome Render Window", null);
+            SendMessage(mediaCenter, WM_APPCOMMAND, IntPtr.Zero, (IntPtr)(APPCOMMAND_MEDIA_STOP << 16));
         }
     }
 }
