@@ -109,8 +109,8 @@ namespace Tests
         {
             Thread.CurrentThread.CurrentUICulture = new CultureInfo("ja-JP");
             Assert.Equal(3010, Run());
-            // Mono drops the backslash when it splits the arguments; Windows passes it on.
-            Assert.Matches(@"REGEDIT\.EXE /S KbdReg\\?JP106Key\.reg: ", Ran());
+            // The path reaches REGEDIT whole, as one quoted argument.
+            Assert.Contains(@"REGEDIT.EXE /S KbdReg\JP106Key.reg: ", Ran());
             File.Delete("C:\\WINDOWS\\REGEDIT.EXE");
             Assert.Equal(3010, Run());
             Assert.DoesNotContain("REGEDIT", Ran());

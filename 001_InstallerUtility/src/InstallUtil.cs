@@ -167,8 +167,9 @@ namespace InstallerUtility
                     if (locale == "ja")
                     {
                         // The Japanese keyboard settings are imported silently; a failed import
-                        // does not stop the install.
-                        ph.LaunchProcess(WINDOWS_REGEDIT, "", "/S " + processDir + "KbdReg\\JP106Key.reg", true);
+                        // does not stop the install. The path is quoted, as the setup folder may
+                        // hold spaces.
+                        ph.LaunchProcess(WINDOWS_REGEDIT, "", "/S \"" + processDir + "KbdReg\\JP106Key.reg\"", true);
                     }
 
                     string applistFile = processDir + InstallUtil.PROGRAMS_FILES;

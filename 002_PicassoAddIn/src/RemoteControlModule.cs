@@ -27,6 +27,11 @@ namespace PicassoAddIn
 
         public void Uninitialize()
         {
+            // The form belongs to the thread blocked in Launch; closing it there ends ShowDialog.
+            if (this._rcAddIn != null && this._rcAddIn.IsHandleCreated)
+            {
+                this._rcAddIn.BeginInvoke(new MethodInvoker(this._rcAddIn.Close));
+            }
             this._rcAddIn = null;
         }
 
