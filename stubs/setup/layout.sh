@@ -8,7 +8,7 @@
 set -e
 here=$(dirname "$0")
 mkdir -p "$1/C:/WINDOWS" "$1/Ocx" "$1/c:/hp" "$1/c:/hp\\"
-cp "$here/../../001_InstallerUtility/bin/Debug/net48/Install.exe" "$here/kbd.bat" "$here/unkbd.bat" "$1"
+cp "$here/../../InstallerUtility/bin/Debug/net48/Install.exe" "$here/kbd.bat" "$here/unkbd.bat" "$1"
 cp "$here/REGEDIT.EXE" "$1/C:/WINDOWS/"
 cp "$here/vcredist_x86.exe" "$1/Ocx/"
 cp "$here/unkbd.bat" "$1/c:/hp/"
