@@ -30,7 +30,7 @@ namespace PicassoAddIn
             // messages.
             this.Opacity = 0;
             this.Width = 1;
-            this.Height = 1; ;
+            this.Height = 1;
             this.ShowInTaskbar = false;
             this.Visible = false;
         }
