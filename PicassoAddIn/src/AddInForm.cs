@@ -41,8 +41,8 @@ namespace PicassoAddIn
         public delegate void StartVisualization();
         public event StartVisualization StartVisualizationEvent;
 
-        public delegate void StopVisualization();
-        public event StopVisualization StopVisualizationEvent;
+        public delegate void StopMediaPlay();
+        public event StopMediaPlay StopMediaPlayEvent;
 
 
         protected override void WndProc(ref System.Windows.Forms.Message m)
@@ -58,7 +58,7 @@ namespace PicassoAddIn
                     this.StartVisualizationEvent();
                     break;
                 case WM_STOP_MEDIAPLAY:
-                    this.StopVisualizationEvent();
+                    this.StopMediaPlayEvent();
                     break;
                }
             // Every message, custom ones included, still reaches the base procedure for default

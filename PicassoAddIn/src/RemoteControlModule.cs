@@ -47,13 +47,13 @@ namespace PicassoAddIn
             this._rcAddIn = new AddInForm();
             this._rcAddIn.StartSlideShowEvent += new AddInForm.StartSlideShow(_rcAddIn_StartSlideShowEvent);
             this._rcAddIn.StartVisualizationEvent += new AddInForm.StartVisualization(_rcAddIn_StartVisualizationEvent);
-            this._rcAddIn.StopVisualizationEvent += new AddInForm.StopVisualization(_rcAddIn_StopVisualizationEvent);
+            this._rcAddIn.StopMediaPlayEvent += new AddInForm.StopMediaPlay(_rcAddIn_StopMediaPlayEvent);
             // ShowDialog blocks until the form closes, so Launch stays inside Media Center for as
             // long as messages are being handled.
             _rcAddIn.ShowDialog();
         }
 
-        void _rcAddIn_StopVisualizationEvent()
+        void _rcAddIn_StopMediaPlayEvent()
         {
             StopMediaPlaying();
         }
